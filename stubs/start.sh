@@ -25,10 +25,15 @@ wait_for() { # url
     return 1
 }
 
-if [ "${1:-}" = "stop" ]; then
-    stop
-    exit 0
-fi
+site() {
+    :
+}
+
+case "${1:-}" in
+    stop) stop; exit 0 ;;
+    site) site; exit $? ;;
+    site-stop) exit 0 ;;
+esac
 stop
 
 mono out/stubs/AuthServer.exe 127.0.0.1 8080 pinsafe secret > "$run/authserver.log" 2>&1 &

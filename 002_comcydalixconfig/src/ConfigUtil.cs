@@ -145,7 +145,7 @@ namespace com.cydalix.config
 
             foreach (string directory in Directory.GetDirectories(source))
             {
-                int idx = directory.LastIndexOf('\\');
+                int idx = directory.LastIndexOf(Path.DirectorySeparatorChar);
                 string newLocation = location
                     + (idx < 0 ? "\\" + directory : directory.Substring(idx));
                 if (!Directory.Exists(newLocation))
@@ -157,7 +157,7 @@ namespace com.cydalix.config
 
             foreach (string file in Directory.GetFiles(source))
             {
-                int idx = file.LastIndexOf('\\');
+                int idx = file.LastIndexOf(Path.DirectorySeparatorChar);
                 string location1 = location
                     + (idx < 0 ? "\\" + file : file.Substring(idx));
 
@@ -303,9 +303,9 @@ namespace com.cydalix.config
             int idx = systemFolder.LastIndexOf('\\');
             // The GAC folder is found as a sibling of the system folder. For example,
             // "C:\Windows\System32" is cut at its last backslash to "C:\Windows", which gives
-            // "C:\Windows\assembly\GAC_MSIL".
-            string gacFolder = systemFolder.Substring(0, idx) + GAC_FOLDER;
-            if( !Directory.Exists(gacFolder) )
+            // "C:\Windows\assembly\GAC_MSIL". A system folder without one means no GAC folder.
+            string gacFolder = idx < 0 ? "" : systemFolder.Substring(0, idx) + GAC_FOLDER;
+            if( idx < 0 || !Directory.Exists(gacFolder) )
             {
                 return;
             }
@@ -930,7 +930,7 @@ namespace com.cydalix.config
 
             foreach (string directory in Directory.GetDirectories(source))
             {
-                int idx = directory.LastIndexOf('\\');
+                int idx = directory.LastIndexOf(Path.DirectorySeparatorChar);
                 string location1 = location
                     + (idx < 0 ? "\\" + directory : directory.Substring(idx));
                 if (Directory.Exists(location1))
@@ -942,7 +942,7 @@ namespace com.cydalix.config
             }
 
             var ff = from file in Directory.GetFiles(source)
-                     let tmp = file.LastIndexOf('\\')
+                     let tmp = file.LastIndexOf(Path.DirectorySeparatorChar)
                      select location + (tmp < 0 ? "\\" + file : file.Substring(tmp));
             var ffex = from file in ff
                      where File.Exists(file)
