@@ -20,6 +20,7 @@ namespace com.cydalix.tests
         public static void Drive(Action show, params Tuple<string, Action<Form>>[] steps)
         {
             var queue = new Queue<Tuple<string, Action<Form>>>(steps);
+            var unexpected = new List<string>();
             var idle = Stopwatch.StartNew();
             var timer = new Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
@@ -33,12 +34,20 @@ namespace com.cydalix.tests
                     return;
                 }
                 var top = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Visible);
+                if (top != null && top.GetType().Name == "MessageBoxForm" && (queue.Count == 0 || queue.Peek().Item1 != "MessageBoxForm"))
+                {
+                    unexpected.Add(top.Text);
+                    top.Close();
+                    return;
+                }
                 if (queue.Count == 0 || top == null || top.GetType().Name != queue.Peek().Item1)
                 {
                     return;
                 }
                 idle.Restart();
-                queue.Dequeue().Item2(top);
+                // Acting after the tick lets the timer answer the windows the action opens.
+                var act = queue.Dequeue().Item2;
+                top.BeginInvoke(new Action(() => act(top)));
             };
             timer.Start();
             try
@@ -49,6 +58,7 @@ namespace com.cydalix.tests
             {
                 timer.Dispose();
             }
+            Assert.Empty(unexpected);
             Assert.Empty(queue.Select(step => step.Item1));
         }
 
@@ -65,9 +75,21 @@ namespace com.cydalix.tests
             return On("MessageBoxForm", form => form.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick());
         }
 
+        /// <summary>
+        /// Brings the control's tab to the front first, as a user must.
+        /// </summary>
         public static T Find<T>(this Form form, string name) where T : Control
         {
-            return (T)form.Controls.Find(name, true).Single();
+            var control = (T)form.Controls.Find(name, true).Single();
+            for (var parent = control.Parent; parent != null; parent = parent.Parent)
+            {
+                var page = parent as TabPage;
+                if (page != null)
+                {
+                    ((TabControl)page.Parent).SelectedTab = page;
+                }
+            }
+            return control;
         }
 
         public static void Press(this Form form, string name)
