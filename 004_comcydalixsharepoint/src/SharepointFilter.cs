@@ -127,7 +127,7 @@ namespace com.cydalix.sharepoint
 			{
 				// Reached only when isAuthenticated is true, which requires the sign-in cookie to
 				// be present, so cookie is not null.
-				string updatedCookie = client.UpdateCookie (cookie.Value, CookieType.Logon);
+				string updatedCookie = client.UpdateCookie (cookie.Value, CookieType.Swivel);
 				if (updatedCookie != null) {
 					// The new cookie keeps the old domain and uses path "/" so it replaces the one
 					// the browser holds.
