@@ -5,6 +5,7 @@
 #   bash stubs/start.sh site       (re)start only the site host, keeping the site as it is (iisreset)
 #   bash stubs/start.sh site-stop  stop only the site host
 # Authentication server: http://127.0.0.1:8080/pinsafe/   site: http://127.0.0.1:8090/
+# Directory: ldap://127.0.0.1:3890/dc=example,dc=com (fresh from stubs/ldap/users.ldif each start)
 # Needs a build (out/). Process ids, logs and the nginx configuration go to out/run/.
 set -u
 cd "$(dirname "$0")/.."
@@ -40,19 +41,25 @@ start_site() {
 }
 
 case "${1:-}" in
-    stop) for name in nginx fastcgi authserver; do stop $name; done; exit 0 ;;
+    stop) for name in nginx fastcgi authserver slapd; do stop $name; done; exit 0 ;;
     site) start_site; exit $? ;;
     site-stop) stop fastcgi; exit 0 ;;
 esac
-for name in nginx fastcgi authserver; do stop $name; done
+for name in nginx fastcgi authserver slapd; do stop $name; done
 
 mono out/stubs/AuthServer.exe 127.0.0.1 8080 pinsafe secret > "$run/authserver.log" 2>&1 &
 echo $! > "$run/authserver.pid"
 
+rm -rf "$run/ldap"
+mkdir -p "$run/ldap"
+sed "s|RUN|$run|g" stubs/ldap/slapd.conf > "$run/slapd.conf"
+slapadd -f "$run/slapd.conf" -l stubs/ldap/users.ldif > "$run/slapd.log" 2>&1 || exit 1
+slapd -f "$run/slapd.conf" -h ldap://127.0.0.1:3890/ -d 0 >> "$run/slapd.log" 2>&1 &
+
 rm -rf "$site"
 cp -r stubs/site "$site"
 mkdir -p "$site/bin" "$run/nginx"
-cp out/stubs/IisStandIn.dll "$site/bin/"
+cp out/stubs/IisStandIn.dll out/stubs/Microsoft.SharePoint.dll "$site/bin/"
 cat > "$run/nginx.conf" <<CONF
 daemon off;
 user root;

@@ -98,7 +98,7 @@ namespace com.cydalix.tests
         public void ExpiredTamperedAndForeignCookiesAreRefused()
         {
             var cookie = client.GetSwivelCookie("alice", DateTime.Now.AddHours(2));
-            var other = new SwivelClient(SwivelSettings.SettingsFromStorage);
+            var other = new SwivelClient(SwivelSettings.EmptySettings);
 
             Assert.False(client.TwoFactorCookieValid(client.GetSwivelCookie("alice", DateTime.Now.AddSeconds(-1))));
             Assert.False(client.TwoFactorCookieValid(cookie.Replace("alice", "admin")));

@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
 using com.cydalix.client;
 using com.cydalix.config;
 
@@ -43,6 +46,8 @@ namespace com.cydalix.tests
             configure?.Invoke(settings);
             settings.WriteSettingsToStorage();
             var sharePoint = new SharePointSettings();
+            sharePoint.ConnectionString = "LDAP://127.0.0.1:3890/dc=example,dc=com";
+            sharePoint.UsernameAttr = "uid";
             sharePoint.AddLocation(Folder, requiresSwivel);
             sharePoint.WriteToStorage();
             Ui.Drive(() => ConfigUtil.UpdateLocation(Folder, sharePoint, settings, requiresSwivel));
@@ -65,6 +70,30 @@ namespace com.cydalix.tests
         public static Reply Get(string path, params string[] cookies)
         {
             return Send(path, null, cookies);
+        }
+
+        /// <summary>
+        /// Fills in a page's form as a browser does: gets the page, then posts its hidden fields
+        /// with the given ones.
+        /// </summary>
+        public static Reply Post(string path, string fields, params string[] cookies)
+        {
+            return Submit(path, Get(path, cookies).Body, fields, cookies);
+        }
+
+        /// <summary>
+        /// Posts the form of a page already shown, with the given fields.
+        /// </summary>
+        public static Reply Submit(string path, string page, string fields, params string[] cookies)
+        {
+            var form = new StringBuilder(fields);
+            foreach (Match input in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*>"))
+            {
+                var name = Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value;
+                var value = Regex.Match(input.Value, "value=\"([^\"]*)\"").Groups[1].Value;
+                form.Append("&").Append(name).Append("=").Append(HttpUtility.UrlEncode(HttpUtility.HtmlDecode(value)));
+            }
+            return Send(path, form.ToString(), cookies);
         }
 
         /// <summary>

@@ -63,8 +63,8 @@ namespace com.cydalix.login
                 jsSettings.AllowNonSwivelUsers = false;
                 jsSettings.RequiresSwivel = true;
             }
-            jsSettings.RedirectUrl = settings.RedirectUrl;
-            jsSettings.RedirectUnknownUsers = !string.IsNullOrEmpty(settings.RedirectUrl);
+            jsSettings.RedirectUrl = settings.UnknownRedirectUrl;
+            jsSettings.RedirectUnknownUsers = !string.IsNullOrEmpty(settings.UnknownRedirectUrl);
             var x = new StringBuilder("var settings = ");
             x.Append(new JavaScriptSerializer().Serialize(jsSettings));
             x.Append(";");
