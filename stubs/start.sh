@@ -14,9 +14,15 @@ run=$root/out/run
 site=$root/out/site
 mkdir -p "$run"
 
-stop() { # name
+stop() { # name; waits until the process has gone, so that its port is free again
     if [ -e "$run/$1.pid" ]; then
-        kill "$(cat "$run/$1.pid")" 2> /dev/null
+        pid=$(cat "$run/$1.pid")
+        kill "$pid" 2> /dev/null
+        for _ in $(seq 1 50); do
+            kill -0 "$pid" 2> /dev/null || break
+            sleep 0.1
+        done
+        kill -9 "$pid" 2> /dev/null
         rm -f "$run/$1.pid"
     fi
 }
