@@ -190,4 +190,28 @@ namespace com.cydalix.tests
             Assert.Null(SwivelSettings.SettingsFromLocation(webConfig + ".missing"));
         }
     }
+
+    public class LoggerTests
+    {
+        [Fact]
+        public void MessagesBeyondTheLoggersLevelAreLeftOutButForcedOnesAreNot()
+        {
+            var log = SwivelSettings.CommonDataPath + "AuthControl.log";
+            var mark = Guid.NewGuid().ToString("N");
+            var logger = new Logger(LogLevel.Warning);
+
+            logger.LogError("error " + mark);
+            logger.LogWarning("warning " + mark, "Method", "File.cs");
+            logger.LogInfo("info " + mark);
+            logger.LogTrace("trace " + mark);
+            new Logger(LogLevel.Off).LogError("off " + mark);
+            Logger.ForceLog("forced " + mark);
+
+            var lines = File.ReadAllLines(log).Where(line => line.Contains(mark)).ToList();
+            Assert.Equal(3, lines.Count);
+            Assert.Contains(" ERROR error " + mark, lines[0]);
+            Assert.EndsWith(" WARNING warning " + mark + " [Method in File.cs]", lines[1]);
+            Assert.Contains(" FORCE forced " + mark, lines[2]);
+        }
+    }
 }
