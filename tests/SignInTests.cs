@@ -61,6 +61,7 @@ namespace com.cydalix.tests
             var wrongPassword = SignIn("alice", "wrong", "1111");
             Assert.Contains("Sharepoint authentication failed", wrongPassword.Body);
             Assert.Null(wrongPassword.Cookie("PINSAFE"));
+            Assert.Null(SignIn("dave", "wrong", "4444").Cookie("PINSAFECP"));
         }
 
         [Fact]

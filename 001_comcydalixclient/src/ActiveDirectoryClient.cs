@@ -157,13 +157,13 @@ namespace com.cydalix.client
         /// </summary>
         private string FindUser(string username)
         {
-            var membership = (MembershipSection)WebConfigurationManager.GetSection("system.web/membership");
+            var membership = (MembershipSection)ConfigurationManager.GetSection("system.web/membership");
             ProviderSettings provider = membership == null ? null : membership.Providers[settings.MembershipProvider];
             if (provider == null)
             {
                 throw new ConfigurationErrorsException("Membership provider \"" + settings.MembershipProvider + "\" not found");
             }
-            string connection = WebConfigurationManager.ConnectionStrings[provider.Parameters["connectionStringName"]].ConnectionString;
+            string connection = ConfigurationManager.ConnectionStrings[provider.Parameters["connectionStringName"]].ConnectionString;
             var root = string.IsNullOrEmpty(settings.UserAccount)
                 ? new DirectoryEntry(connection)
                 : new DirectoryEntry(connection, settings.UserAccount, settings.UserPassword, AuthenticationTypes.None);
