@@ -25,6 +25,11 @@ namespace com.cydalix.tests
             return (int)typeof(ConfigForm).Assembly.EntryPoint.Invoke(null, new object[] { args });
         }
 
+        /// <summary>
+        /// The process id of the site host that iisreset restarts.
+        /// </summary>
+        private static readonly string SiteHostPid = Path.Combine(OutFolder, "run", "fastcgi.pid");
+
         private static XmlDocument Load(string site)
         {
             var doc = new XmlDocument();
@@ -63,19 +68,22 @@ namespace com.cydalix.tests
         }
 
         [Fact]
-        public void SaveWritesStorageAndEveryApplicationsWebConfig()
+        public void SaveWritesStorageAndEveryApplicationsWebConfigThenRestartsIis()
         {
             ClearStorage();
             var site = NewSite();
             var sharePoint = new SharePointSettings();
             sharePoint.AddLocation(site, false);
             sharePoint.WriteToStorage();
+            var siteHost = File.ReadAllText(SiteHostPid);
 
             Drive(() => new ConfigForm().ShowDialog(),
                 On("ConfigForm", form => { form.Type("txtServer", "auth.example"); form.Press("btnSave"); }),
                 Answer("OK"),
-                Answer("No"));
+                Answer("Yes"),
+                Answer("OK"));
 
+            Assert.NotEqual(siteHost, File.ReadAllText(SiteHostPid));
             Assert.Equal("auth.example", SwivelSettings.SettingsFromStorage.Server);
             var application = SwivelSettings.SettingsFromLocation(Path.Combine(site, "web.config"));
             Assert.Equal("auth.example", application.Server);
@@ -83,7 +91,7 @@ namespace com.cydalix.tests
         }
 
         [Fact]
-        public void AddedApplicationIsRegisteredOnceAndRemovedApplicationIsUndone()
+        public void AddedApplicationIsRegisteredOnceEditedAndRemovedWithSelectAll()
         {
             ClearStorage();
             var site = NewSite();
@@ -91,18 +99,21 @@ namespace com.cydalix.tests
             Drive(() => new ConfigForm().ShowDialog(),
                 On("ConfigForm", form => form.Press("btnAdd")),
                 On("ApplicationForm", form => { form.Type("txtLocation", site); form.Press("btnOK"); }),
+                On("ConfigForm", form => { form.Find<CheckedListBox>("lstApps").SelectedIndex = 0; form.Press("btnUpdate"); }),
+                On("ApplicationForm", form => { form.Find<CheckBox>("chkRequiresSwivel").Checked = false; form.Press("btnOK"); }),
                 On("ConfigForm", form => form.Close()));
-            ConfigUtil.UpdateLocation(site, new SharePointSettings(), SwivelSettings.SettingsFromStorage, true);
+            ConfigUtil.UpdateLocation(site, new SharePointSettings(), SwivelSettings.SettingsFromStorage, false);
 
             var doc = Load(site);
             Assert.Equal(2, doc.GetElementsByTagName("SafeControl").Count);
             Assert.Equal(1, doc.SelectNodes("/configuration/system.webServer/modules/add[@type='com.cydalix.sharepoint.SharepointFilter']").Count);
             Assert.True(File.Exists(Path.Combine(site, "bin", "AuthControlClient.dll")));
-            Assert.True(SwivelSettings.SettingsFromLocation(Path.Combine(site, "web.config")).RequiresSwivel);
-            Assert.Equal(new[] { site }, new SharePointSettings().GetLocations().Select(app => app.Location));
+            Assert.True(File.Exists(Path.Combine(site, "pinsafe", "Login.aspx")));
+            Assert.False(SwivelSettings.SettingsFromLocation(Path.Combine(site, "web.config")).RequiresSwivel);
+            Assert.Equal(new[] { site + " (One Factor)" }, new SharePointSettings().GetLocations().Select(app => app.Display));
 
             Drive(() => new ConfigForm().ShowDialog(),
-                On("ConfigForm", form => { form.Find<CheckedListBox>("lstApps").SetItemChecked(0, true); form.Press("btnRemove"); }),
+                On("ConfigForm", form => { form.Find<CheckBox>("chkAll").Checked = true; form.Press("btnRemove"); }),
                 Answer("Yes"),
                 On("ConfigForm", form => form.Close()));
 
