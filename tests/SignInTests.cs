@@ -154,7 +154,7 @@ namespace com.cydalix.tests
         }
 
         [Fact]
-        public void LoginPageIsToldWhereUnknownUsersGo()
+        public void UnknownUsersAreToldWhereToGoOrSignInWithTheirPasswordOnly()
         {
             Register(configure: settings =>
             {
@@ -166,6 +166,10 @@ namespace com.cydalix.tests
 
             Assert.Contains("\"AllowNonSwivelUsers\":true,\"RedirectUnknownUsers\":true", page);
             Assert.Contains("\"RedirectUrl\":\"http://127.0.0.1:8090/elsewhere\"", page);
+
+            var reply = SignIn("judy", "judy-pass", "", "btnLogin2");
+            Assert.Equal("/_layouts/15/Authenticate.aspx?Source=/default.aspx&mobile=0", reply.Location);
+            Assert.Contains("Signed in as judy", Site.Get("/default.aspx", "PINSAFE=" + reply.Cookie("PINSAFE").Value, "FedAuth=" + reply.Cookie("FedAuth").Value).Body);
         }
     }
 }

@@ -136,7 +136,7 @@ namespace com.cydalix.login
             }
 
             DateTime expiryTime = DateTime.Now.AddHours(2.0);
-            string pinsafeCookie = GetPinsafeCookie(username, otc, expiryTime, loginRequired, adAuthenticated || rv == -1, client);
+            string pinsafeCookie = GetPinsafeCookie(username, otc, expiryTime, settings.RequiresSwivel != false, adAuthenticated || rv == -1, client);
 
             if (pinsafeCookie != null)
             {
