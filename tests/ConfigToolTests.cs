@@ -54,10 +54,7 @@ namespace com.cydalix.tests
         public void FirstRunUpgradeFromVersion12UpdatesEveryApplication()
         {
             ClearStorage();
-            var site = NewSite();
-            var sharePoint = new SharePointSettings();
-            sharePoint.AddLocation(site, false);
-            sharePoint.WriteToStorage();
+            var site = NewStoredSite(false);
 
             Drive(() => RunTool("-i"),
                 On("Startup", form => { form.Find<RadioButton>("rbUpgrade1").Checked = true; form.Press("btnNext"); }),
@@ -71,10 +68,7 @@ namespace com.cydalix.tests
         public void SaveWritesStorageAndEveryApplicationsWebConfigThenRestartsIis()
         {
             ClearStorage();
-            var site = NewSite();
-            var sharePoint = new SharePointSettings();
-            sharePoint.AddLocation(site, false);
-            sharePoint.WriteToStorage();
+            var site = NewStoredSite(false);
             var siteHost = File.ReadAllText(SiteHostPid);
 
             Drive(() => new ConfigForm().ShowDialog(),
@@ -268,11 +262,8 @@ namespace com.cydalix.tests
         public void UninstallLeavesEachApplicationWithoutFilterAndSettings()
         {
             ClearStorage();
-            var site = NewSite();
-            var sharePoint = new SharePointSettings();
-            sharePoint.AddLocation(site, true);
-            sharePoint.WriteToStorage();
-            ConfigUtil.UpdateLocation(site, sharePoint, SwivelSettings.SettingsFromStorage, true);
+            var site = NewStoredSite(true);
+            ConfigUtil.UpdateLocation(site, new SharePointSettings(), SwivelSettings.SettingsFromStorage, true);
             var result = 0;
 
             Drive(() => result = RunTool("-u"));

@@ -14,7 +14,6 @@ namespace com.cydalix.tests
     public class SignInTests
     {
         private const string LoginPage = "/pinsafe/Login.aspx?Source=/default.aspx";
-        private static readonly string DataFolder = Path.Combine(Ui.OutFolder, "stubs", "data");
 
         private static void Register(bool requiresSwivel = true, Action<SwivelSettings> configure = null)
         {
@@ -125,12 +124,12 @@ namespace com.cydalix.tests
 
             var requested = Site.Post(page, "txtUsername=ivan&btnGetCode=Get+Reset+Code");
             Assert.Contains("txtResetCode", requested.Body);
-            var code = File.ReadAllText(Path.Combine(DataFolder, "ivan.resetcode"));
+            var code = File.ReadAllText(Path.Combine(SwivelClientTests.DataFolder, "ivan.resetcode"));
             var reset = Site.Submit(page, requested.Body, "txtResetCode=" + code + "&chkResetPwd=on&btnReset=Reset");
 
             Assert.Contains("PIN reset for user \"ivan\"", reset.Body);
             Assert.Contains("Password reset for user \"ivan\"", reset.Body);
-            var otc = File.ReadAllText(Path.Combine(DataFolder, "ivan.otc"));
+            var otc = File.ReadAllText(Path.Combine(SwivelClientTests.DataFolder, "ivan.otc"));
             Assert.Null(SignIn("ivan", "ivan-pass", otc).Cookie("PINSAFE"));
             int status;
             var alert = new Bitmap(new SwivelClient(SwivelClientTests.ServerSettings()).GetMessage(null, "ivan", out status));

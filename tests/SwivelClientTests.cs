@@ -10,7 +10,10 @@ namespace com.cydalix.tests
     /// </summary>
     public class SwivelClientTests
     {
-        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "stubs", "data");
+        /// <summary>
+        /// Where the stand-in writes reset codes and reset PINs.
+        /// </summary>
+        internal static readonly string DataFolder = Path.Combine(Ui.OutFolder, "stubs", "data");
 
         internal static SwivelSettings ServerSettings()
         {

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using com.cydalix.client;
+using com.cydalix.config;
 using Xunit;
 
 namespace com.cydalix.tests
@@ -124,6 +125,18 @@ namespace com.cydalix.tests
             var site = Path.Combine(Path.GetTempPath(), "site" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(site);
             File.WriteAllText(Path.Combine(site, "web.config"), "<configuration><appSettings /></configuration>");
+            return site;
+        }
+
+        /// <summary>
+        /// A new site folder, stored as the tool's one application.
+        /// </summary>
+        public static string NewStoredSite(bool requiresSwivel)
+        {
+            var site = NewSite();
+            var sharePoint = new SharePointSettings();
+            sharePoint.AddLocation(site, requiresSwivel);
+            sharePoint.WriteToStorage();
             return site;
         }
     }
