@@ -61,6 +61,13 @@ namespace com.cydalix.tests
             Assert.True(broken.LoadFailed);
             Assert.Equal("Username", broken.Username);
             Assert.Equal("<text-entries><text name=", File.ReadAllText(StorageFile));
+
+            using (new FileStream(StorageFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                var locked = new TextSettings();
+                Assert.True(locked.LoadFailed);
+                Assert.Equal("Username", locked.Username);
+            }
         }
     }
 

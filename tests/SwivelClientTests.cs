@@ -84,6 +84,9 @@ namespace com.cydalix.tests
             Assert.Equal("User nobody not known to Swivel", client.ErrorMessage);
             Assert.Null(client.Login("alice", "", "9999", DateTime.Now.AddHours(2)));
             Assert.Null(Client().Login("nobody", "", "", DateTime.Now.AddHours(2)));
+
+            settings.Port = 8089;
+            Assert.Null(new SwivelClient(settings).Login("nobody", "", "", DateTime.Now.AddHours(2)));
         }
 
         [Fact]
@@ -143,6 +146,11 @@ namespace com.cydalix.tests
             Assert.Equal(320, image.Width);
 
             Assert.Equal(1, client.GetImage(null, null, out status).Width);
+
+            var elsewhere = ServerSettings();
+            elsewhere.Context = "nosuch";
+            Assert.Equal(1, new SwivelClient(elsewhere).GetImage("session", null, out status).Width);
+            Assert.NotEqual(200, status);
         }
 
         [Fact]

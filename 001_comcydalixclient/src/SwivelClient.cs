@@ -190,7 +190,8 @@ namespace com.cydalix.client
 		/// Checks the user with the specified username is known to the Swivel server.
 		/// </summary>
 		/// <param name="username">The username.</param>
-		/// <returns>True if the user is known to Swivel.</returns>
+		/// <returns>True if the user is known to Swivel, or if the server could not be asked, so that
+		/// the user still has to pass a Swivel login.</returns>
 		public bool UserExists(string username)
 		{
 			try
@@ -211,7 +212,7 @@ namespace com.cydalix.client
 			{
 				Logger.LogWarning("Error checking user: " + ex.Message);
 				Error = ex.Message;
-				return false;
+				return true;
 			}
 		}
 
@@ -265,6 +266,7 @@ namespace com.cydalix.client
 		public string Login(string username, string password, string otc, DateTime expiryTime)
 		{
 			bool result;
+			Error = null;
 			try
 			{
 				var found = true;
@@ -660,14 +662,22 @@ namespace com.cydalix.client
         {
 	        Response = "";
             var data = Encoding.UTF8.GetBytes(HttpUtility.UrlEncode(Request)??"");
-            if (AcceptSelfSigned)
-            {
-                ServicePointManager.ServerCertificateValidationCallback = DummyCertificateValidator;
-            }
 			ServicePointManager.SecurityProtocol = EnableTls1 ? SecurityProtocolType.Tls : EnableTls11 ? SecurityProtocolType.Tls11 : SecurityProtocolType.Tls12;
-			var wc = new WebClient();
-			var rspData = wc.UploadData(address, data);
-			Response = Encoding.UTF8.GetString(rspData);
+			var request = (HttpWebRequest) WebRequest.Create (address);
+			// Self-signed certificates are accepted for this request only, not process-wide.
+			if (AcceptSelfSigned)
+			{
+				request.ServerCertificateValidationCallback = DummyCertificateValidator;
+			}
+			request.Method = "POST";
+			using (var stream = request.GetRequestStream ())
+			{
+				stream.Write (data, 0, data.Length);
+			}
+			using (var reader = new StreamReader (request.GetResponse ().GetResponseStream (), Encoding.UTF8))
+			{
+				Response = reader.ReadToEnd ();
+			}
         }
 
         private bool DummyCertificateValidator(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
@@ -742,12 +752,18 @@ namespace com.cydalix.client
 
 		private System.Drawing.Image GetPinsafeResponse(string requestUrl, out HttpStatusCode status) {
 
-			if (AcceptSelfSigned) {
-				ServicePointManager.ServerCertificateValidationCallback = DummyCertificateValidator;
-			}
 			ServicePointManager.SecurityProtocol = EnableTls1 ? SecurityProtocolType.Tls : EnableTls11 ? SecurityProtocolType.Tls11 : SecurityProtocolType.Tls12;
 			var request = (HttpWebRequest) WebRequest.Create (requestUrl);
-			var response = (HttpWebResponse) request.GetResponse ();
+			if (AcceptSelfSigned) {
+				request.ServerCertificateValidationCallback = DummyCertificateValidator;
+			}
+			HttpWebResponse response;
+			try {
+				response = (HttpWebResponse) request.GetResponse ();
+			} catch (WebException e) when (e.Response != null) {
+				// An error status comes back as an exception that carries the response.
+				response = (HttpWebResponse) e.Response;
+			}
 			status = response.StatusCode;
 			if (status == HttpStatusCode.OK) {
 				var mem = new MemoryStream ();
@@ -760,8 +776,10 @@ namespace com.cydalix.client
 						bytesRead = resStream.Read (bytes, 0, 1024);
 					}
 				}
+				response.Close ();
 				return System.Drawing.Image.FromStream (mem);
 			}
+			response.Close ();
 			return null;
 		}
 

@@ -210,6 +210,8 @@ namespace com.cydalix.client
             // Clearing first means a reload drops names removed from the file, including custom
             // error texts, before the file and the defaults are applied.
             entries.Clear();
+            LoadFailed = false;
+            FailReason = null;
 
             XmlDocument settings = new XmlDocument();
             // Separates a missing file, which is replaced by written defaults, from one that
@@ -219,11 +221,12 @@ namespace com.cydalix.client
                 using (Stream file = SwivelSettings.OpenConfigFileForRead(STORAGE_FILE))
                 {
                     // A null stream means the open failed. SwivelSettings.FailReason holds the
-                    // cause. This returns before FillDefaults, so the dictionary stays empty.
+                    // cause. Every name gets its default, and the file is left as it is.
                     if (file == null)
                     {
                         LoadFailed = true;
                         FailReason = SwivelSettings.FailReason;
+                        FillDefaults();
                         return;
                     }
                     try
