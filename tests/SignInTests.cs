@@ -40,10 +40,13 @@ namespace com.cydalix.tests
 
             var reply = SignIn("alice", "alice-pass", "1111");
 
-            Assert.Equal("/_layouts/15/Authenticate.aspx?Source=/default.aspx&mobile=0", reply.Location);
+            Assert.Equal("/_layouts/15/Authenticate.aspx?Source=%2fdefault.aspx&mobile=0", reply.Location);
             Assert.Equal("alice", Site.Client().GetCookieUsername(reply.Cookie("PINSAFE").Value));
             var page = Site.Get("/default.aspx", "PINSAFE=" + reply.Cookie("PINSAFE").Value, "FedAuth=" + reply.Cookie("FedAuth").Value);
             Assert.Contains("Signed in as alice", page.Body);
+
+            var withQuery = Site.Post("/pinsafe/Login.aspx?Source=%2fdefault.aspx%3fa%3d1%26b%3d2", "txtUsername=alice&txtPassword=alice-pass&txtOTC=1111&btnLogin=Log+In");
+            Assert.Equal("/default.aspx?a=1&b=2", Site.Get(withQuery.Location).Location);
         }
 
         [Fact]
@@ -69,7 +72,7 @@ namespace com.cydalix.tests
             Register();
 
             var expiring = SignIn("dave", "dave-pass", "4444");
-            Assert.Equal("/pinsafe/ChangePin.aspx?username=dave&changerequired=pin&Source=/default.aspx", expiring.Location);
+            Assert.Equal("/pinsafe/ChangePin.aspx?username=dave&changerequired=pin&Source=%2fdefault.aspx", expiring.Location);
             Assert.Equal("dave", Site.Client().GetCPCookieUsername(expiring.Cookie("PINSAFECP").Value));
 
             Assert.Contains("Your PIN has expired and your account has become locked", SignIn("erin", "erin-pass", "5555").Body);
@@ -81,7 +84,7 @@ namespace com.cydalix.tests
             Register(false, settings => settings.ManageADPasswords = false);
 
             var reply = SignIn("alice", "alice-pass", "", "btnLogin2");
-            Assert.Equal("/_layouts/15/Authenticate.aspx?Source=/default.aspx&mobile=0", reply.Location);
+            Assert.Equal("/_layouts/15/Authenticate.aspx?Source=%2fdefault.aspx&mobile=0", reply.Location);
             Assert.True(Site.Client().SingleFactorCookieValid(reply.Cookie("PINSAFE").Value));
 
             Assert.Null(SignIn("alice", "wrong", "", "btnLogin2").Cookie("FedAuth"));
@@ -120,7 +123,7 @@ namespace com.cydalix.tests
         public void ResetGivesACodeThatResetsThePinAndTheDirectoryPassword()
         {
             Register();
-            const string page = "/pinsafe/Reset.aspx?username=ivan";
+            const string page = "/pinsafe/Reset.aspx?username=ivan&Source=%2fdefault.aspx%3fa%3d1%26b%3d2";
 
             var requested = Site.Post(page, "txtUsername=ivan&btnGetCode=Get+Reset+Code");
             Assert.Contains("txtResetCode", requested.Body);
@@ -129,11 +132,18 @@ namespace com.cydalix.tests
 
             Assert.Contains("PIN reset for user \"ivan\"", reset.Body);
             Assert.Contains("Password reset for user \"ivan\"", reset.Body);
+            Assert.Contains("href='/default.aspx?a=1&amp;b=2'", reset.Body);
+            Assert.Contains("value=\"Close\"", reset.Body);
             var otc = File.ReadAllText(Path.Combine(SwivelClientTests.DataFolder, "ivan.otc"));
             Assert.Null(SignIn("ivan", "ivan-pass", otc).Cookie("PINSAFE"));
             int status;
             var alert = new Bitmap(new SwivelClient(SwivelClientTests.ServerSettings()).GetMessage(null, "ivan", out status));
             Assert.Contains(Enumerable.Range(0, alert.Width).SelectMany(x => Enumerable.Range(0, alert.Height).Select(y => alert.GetPixel(x, y).R)), red => red < 128);
+
+            const string other = "/pinsafe/Reset.aspx?username=o%27hara";
+            var wrong = Site.Submit(other, Site.Post(other, "txtUsername=o%27hara&btnGetCode=Get+Reset+Code").Body, "txtResetCode=000000&btnReset=Reset");
+            Assert.Contains("PIN reset failed for user \"o&#39;hara\"", wrong.Body);
+            Assert.Contains("txtResetCode", wrong.Body);
         }
 
         [Fact]
@@ -167,7 +177,7 @@ namespace com.cydalix.tests
             Assert.Contains("\"RedirectUrl\":\"http://127.0.0.1:8090/elsewhere\"", page);
 
             var reply = SignIn("judy", "judy-pass", "", "btnLogin2");
-            Assert.Equal("/_layouts/15/Authenticate.aspx?Source=/default.aspx&mobile=0", reply.Location);
+            Assert.Equal("/_layouts/15/Authenticate.aspx?Source=%2fdefault.aspx&mobile=0", reply.Location);
             Assert.Contains("Signed in as judy", Site.Get("/default.aspx", "PINSAFE=" + reply.Cookie("PINSAFE").Value, "FedAuth=" + reply.Cookie("FedAuth").Value).Body);
         }
     }

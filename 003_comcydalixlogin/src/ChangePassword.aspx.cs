@@ -108,7 +108,7 @@ namespace com.cydalix.login
                 txtUsername.ReadOnly = true;
                 if (resetRow.Visible)
                 {
-                    lnkReset.NavigateUrl = "./Reset.aspx?username=" + username;
+                    lnkReset.NavigateUrl = "./Reset.aspx?username=" + HttpUtility.UrlEncode(username);
                 }
             }
 
@@ -235,7 +235,7 @@ namespace com.cydalix.login
                     string navigationLocation;
                     HttpCookie changePwdCookie = new HttpCookie("CHANGEPWD", "")
                     {
-                        Expires = DateTime.MinValue
+                        Expires = DateTime.Now.AddDays(-1)
                     };
                     Response.SetCookie(changePwdCookie);
                     if (pinChangeRequired)

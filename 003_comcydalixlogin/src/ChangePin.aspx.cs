@@ -68,12 +68,12 @@ namespace com.cydalix.login
                 txtUsername.ReadOnly = true;
                 if (!IsPostBack)
                 {
-                    imgTuring.Src = "./SCImage.aspx?username=" + username + "&random=" + new Random().Next();
+                    imgTuring.Src = "./SCImage.aspx?username=" + HttpUtility.UrlEncode(username) + "&random=" + new Random().Next();
                 }
 
                 if (resetRow.Visible)
                 {
-                    lnkReset.NavigateUrl = "./Reset.aspx?username=" + username;
+                    lnkReset.NavigateUrl = "./Reset.aspx?username=" + HttpUtility.UrlEncode(username);
                 }
             }
 

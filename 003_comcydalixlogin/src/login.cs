@@ -179,12 +179,12 @@ namespace com.cydalix.login
                             StringBuilder url = new StringBuilder(settings.ChangePinUrl);
                             url.Append( settings.ChangePinUrl.IndexOf( '?' ) > 0 ? "&" : "?");
                             url.Append("username=");
-                            url.Append( username );
+                            url.Append( HttpUtility.UrlEncode(username) );
                             url.Append("&changerequired=pin");
                             if (!string.IsNullOrEmpty(source))
                             {
                                 url.Append("&Source=");
-                                url.Append(source);
+                                url.Append(HttpUtility.UrlEncode(source));
                             }
                             Response.Redirect(url.ToString(), true);
                             return;
@@ -215,7 +215,7 @@ namespace com.cydalix.login
                                 {
                                     if (!string.IsNullOrEmpty(source))
                                     {
-                                        redirectUrl = redirectUrl + "?Source=" + source;
+                                        redirectUrl = redirectUrl + "?Source=" + HttpUtility.UrlEncode(source);
                                         redirectUrl += "&mobile=0";
                                     }
                                     else
@@ -367,11 +367,11 @@ namespace com.cydalix.login
             StringBuilder url = new StringBuilder(settings.ChangePasswordUrl);
             url.Append(url.ToString().IndexOf('?') > 0 ? "&" : "?");
             url.Append("username=");
-            url.Append(username);
+            url.Append(HttpUtility.UrlEncode(username));
             if (!string.IsNullOrEmpty(source))
             {
                 url.Append("&Source=");
-                url.Append(source);
+                url.Append(HttpUtility.UrlEncode(source));
             }
             return url.ToString();
         }
@@ -705,12 +705,13 @@ namespace com.cydalix.login
             }
             this.ClearMessage();
 
+            string name = HttpUtility.HtmlEncode(Username);
             if (client.ResetPIN(Username, ResetCode))
             {
                 this.isReset = true;
                 bool isError = false;
                 logger.LogInfo(string.Format(text.ResetPinSuccess, Username));
-                StringBuilder message = new StringBuilder(string.Format(text.ResetPinSuccess, Username));
+                StringBuilder message = new StringBuilder(string.Format(text.ResetPinSuccess, name));
                 if (settings.ResetPasswordEnabled && chkResetPwd.Checked)
                 {
                     com.cydalix.client.ActiveDirectoryClient adClient = new com.cydalix.client.ActiveDirectoryClient(settings, text);
@@ -718,7 +719,7 @@ namespace com.cydalix.login
                     if (newPwd == null)
                     {
                         message.Append("<br/>");
-                        message.AppendFormat(text.ResetPasswordFailed, Username, string.IsNullOrEmpty(adClient.Error) ? "" : adClient.Error);
+                        message.AppendFormat(text.ResetPasswordFailed, name, string.IsNullOrEmpty(adClient.Error) ? "" : adClient.Error);
                         isError = true;
                     }
                     else
@@ -727,11 +728,11 @@ namespace com.cydalix.login
                         logger.LogInfo(string.Format(text.ResetPasswordSuccess, Username));
                         if( adClient.SendResetPasswordAlert(Username, newPwd) )
                         {
-                            message.AppendFormat(text.ResetPasswordSuccess, Username);
+                            message.AppendFormat(text.ResetPasswordSuccess, name);
                         }
                         else
                         {
-                            message.AppendFormat(text.ResetPasswordSendFailed, Username);
+                            message.AppendFormat(text.ResetPasswordSendFailed, name);
                             isError = true;
                         }
                     }
@@ -741,7 +742,7 @@ namespace com.cydalix.login
                 if (!string.IsNullOrEmpty(redirectUrl))
                 {
                     message.Append("<br/>");
-                    message.AppendFormat(this.text.ForwardLink, redirectUrl);
+                    message.AppendFormat(this.text.ForwardLink, HttpUtility.HtmlAttributeEncode(redirectUrl));
                 }
 
                 if (isError)
@@ -752,11 +753,15 @@ namespace com.cydalix.login
                 {
                     this.SetInfo(message.ToString());
                 }
+                CheckResetCode();
             }
             else
             {
                 logger.LogWarning(string.Format(text.ResetPinFailed, Username, client.ErrorMessage));
-                SetError(string.Format(text.ResetPinFailed, Username, client.ErrorMessage));
+                SetError(string.Format(text.ResetPinFailed, name, client.ErrorMessage));
+                // The code field stays, so that the user can try again.
+                requested = true;
+                CheckResetCode();
             }
             this.ResetCode = "";
         }
@@ -849,6 +854,7 @@ namespace com.cydalix.login
                     pic.Save(Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
             }
+            pic?.Dispose();
             Response.Flush();
         }
     }
