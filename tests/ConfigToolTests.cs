@@ -43,6 +43,8 @@ namespace com.cydalix.tests
             ClearStorage();
 
             Drive(() => RunTool(),
+                On("Startup", form => form.Press("btnCancel")),
+                Answer("OK"),
                 On("Startup", form => form.Press("btnNext")),
                 Answer("OK"),
                 On("ConfigForm", form => form.Close()));
@@ -147,6 +149,17 @@ namespace com.cydalix.tests
             Assert.Equal(0, doc.SelectNodes("//connectionStrings/add[@name='ADConnection']").Count);
             Assert.True(new SharePointSettings().CentralAdminExists);
             Assert.Equal("LdapMembership", SwivelSettings.SettingsFromStorage.MembershipProvider);
+
+            Drive(() => new ConfigForm().ShowDialog(),
+                On("ConfigForm", form =>
+                {
+                    form.Type("txtConnectionStringName", "ldapconnection");
+                    form.Type("txtConnectionString", "LDAP://127.0.0.1:3890/ou=people,dc=example,dc=com");
+                    form.Press("btnSave");
+                }),
+                Answer("OK"),
+                Answer("No"));
+            Assert.Equal(new[] { "LDAP://127.0.0.1:3890/ou=people,dc=example,dc=com" }, Load(central).SelectNodes("//connectionStrings/add/@connectionString").Cast<XmlNode>().Select(n => n.Value));
         }
 
         [Fact]
@@ -214,6 +227,15 @@ namespace com.cydalix.tests
             }
             ClearStorage();
 
+            using (new FileStream(SwivelSettings.CommonDataPath + "SwivelSettings.data", FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Drive(() => new ImportConfig().ShowDialog(),
+                    On("ImportConfig", form => { form.Type("txtServer", "master"); form.Press("btnImport"); }),
+                    Answer("OK"),
+                    On("ImportConfig", form => form.Close()));
+            }
+            Assert.True(File.Exists(SiteHostPid));
+
             Drive(() => new ImportConfig().ShowDialog(),
                 On("ImportConfig", form => { form.Type("txtServer", "master"); form.Press("btnImport"); }),
                 Answer("OK"));
@@ -241,6 +263,8 @@ namespace com.cydalix.tests
             try
             {
                 Drive(() => new UpgradeSettings().ShowDialog(),
+                    On("UpgradeSettings", form => form.Press("btnCancel")),
+                    Answer("No"),
                     On("UpgradeSettings", form => { form.Type("lblImportFolder", site); form.Press("btnImport"); }),
                     Answer("OK"));
             }
@@ -256,6 +280,13 @@ namespace com.cydalix.tests
             Assert.True(Directory.Exists(Path.Combine(site, "pinsafe")));
             Assert.Equal("OldProvider", new SharePointSettings().ProviderName);
             Assert.Equal(1, Load(site).SelectNodes("//modules/add").Count);
+
+            Directory.CreateDirectory(Path.Combine(site, "_forms"));
+            Drive(() => new UpgradeSettings().ShowDialog(),
+                On("UpgradeSettings", form => { form.Type("lblImportFolder", site); form.Press("btnImport"); }),
+                Answer("OK"),
+                On("UpgradeSettings", form => form.Close()));
+            Assert.True(File.Exists(SiteHostPid));
         }
 
         [Fact]

@@ -1371,7 +1371,7 @@ namespace com.cydalix.config
 			// password reset. txtResetDisabled is editable only while PIN reset is off.
 			if (chkPinReset.Checked)
 			{
-				chkPwdReset.Enabled = true;
+				chkPwdReset.Enabled = chkManagePasswords.Checked;
 				txtResetDisabled.Enabled = false;
 			}
 			else
@@ -1390,6 +1390,9 @@ namespace com.cydalix.config
 			txtUserAccount.Enabled = check;
 			txtUserPassword1.Enabled = check;
 			txtUserPassword2.Enabled = check;
+			// Password reset also needs managed passwords.
+			chkPwdReset.Enabled = check & chkPinReset.Checked;
+			chkPwdReset.Checked &= chkPwdReset.Enabled;
 		}
 	}
 }

@@ -526,11 +526,11 @@ namespace com.cydalix.config
             }
 
             // The old provider is removed after the loop so that the live node list is not changed
-            // while it is being enumerated. Removing it does not set dirty, so a removal alone
-            // does not trigger a save.
+            // while it is being enumerated.
             if (oldElem != null)
             {
                 providers.RemoveChild(oldElem);
+                dirty = true;
             }
 
             // An existing provider entry with the current name is left as it is, and its type or
@@ -573,9 +573,8 @@ namespace com.cydalix.config
                 {
                     csElem = element;
                 }
-                // The old name is checked even if it equals the current name. In that case the
-                // same element is both kept and removed.
-                if (checkOldCs && String.Compare(oldCs, value, StringComparison.OrdinalIgnoreCase) == 0)
+                // An element with the current name is kept, even when the old name is the same.
+                else if (checkOldCs && String.Compare(oldCs, value, StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     oldElem = element;
                 }
@@ -594,6 +593,7 @@ namespace com.cydalix.config
             if (oldElem != null)
             {
                 connectionStrings.RemoveChild(oldElem);
+                dirty = true;
             }
 
             if (csElem == null)
@@ -604,7 +604,7 @@ namespace com.cydalix.config
                 connectionStrings.AppendChild(csElem);
                 dirty = true;
             }
-            else if (String.Compare(sharePointSettings.ConnectionString, csElem.GetAttribute("connectionString"), StringComparison.OrdinalIgnoreCase) != 0)
+            else if (String.Compare(sharePointSettings.ConnectionString, csElem.GetAttribute("connectionString"), StringComparison.Ordinal) != 0)
             {
                 csElem.SetAttribute("connectionString", sharePointSettings.ConnectionString);
                 dirty = true;

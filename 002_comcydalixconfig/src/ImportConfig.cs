@@ -70,25 +70,33 @@ namespace com.cydalix.config {
             }
 
             // Storage and every web.config are written only while IIS is stopped; StartIIS runs
-            // only if all of these steps finish.
+            // whether or not these steps finish, and a failed step is reported.
             ConfigUtil.StopIIS();
-            spSettings.WriteToStorage();
-            texts.SaveToStorage();
-            settings.WriteSettingsToStorage();
-            // The exists flags come from Directory.Exists on this machine, so a master path that
-            // is absent locally is skipped.
-            if (spSettings.CentralAdminExists) {
-                ConfigUtil.RegisterProvider(spSettings.CentralAdminPath + "\\web.config", spSettings);
-            }
-            if (spSettings.SecurityTokenExists) {
-                ConfigUtil.RegisterProvider(spSettings.SecurityTokenPath + "\\web.config", spSettings);
-            }
+            try {
+                spSettings.WriteToStorage();
+                texts.SaveToStorage();
+                settings.WriteSettingsToStorage();
+                // The exists flags come from Directory.Exists on this machine, so a master path that
+                // is absent locally is skipped.
+                if (spSettings.CentralAdminExists) {
+                    ConfigUtil.RegisterProvider(spSettings.CentralAdminPath + "\\web.config", spSettings);
+                }
+                if (spSettings.SecurityTokenExists) {
+                    ConfigUtil.RegisterProvider(spSettings.SecurityTokenPath + "\\web.config", spSettings);
+                }
 
-            // Locations are the master's list, with each one's two-factor flag as stored there.
-            foreach (SharePointSettings.SharePointApplication location in spSettings.GetLocations()) {
-                ConfigUtil.UpdateLocation(location.Location, spSettings, settings, location.RequiresSwivel);
+                // Locations are the master's list, with each one's two-factor flag as stored there.
+                foreach (SharePointSettings.SharePointApplication location in spSettings.GetLocations()) {
+                    ConfigUtil.UpdateLocation(location.Location, spSettings, settings, location.RequiresSwivel);
+                }
             }
-            ConfigUtil.StartIIS();
+            catch (Exception ex) {
+                MessageBox.Show(ex.Message, Resources.ERROR, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            finally {
+                ConfigUtil.StartIIS();
+            }
 
             MessageBox.Show(string.Format(Resources.Settings_Imported_Message, server), Resources.Settings_Imported_Title, MessageBoxButtons.OK, MessageBoxIcon.Information);
 

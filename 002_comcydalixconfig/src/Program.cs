@@ -49,22 +49,27 @@ namespace com.cydalix.config {
 
                 if (uninstall) {
                     ConfigUtil.StopIIS();
-                    SharePointSettings spSettings = new SharePointSettings();
-                    foreach (SharePointSettings.SharePointApplication location in spSettings.GetLocations())
-                    {
-                        string loc = location.Location;
-                        string webConfig = loc + "\\web.config";
-                        // Failures for one location are swallowed so the remaining locations, the
-                        // GAC removal and the IIS restart still run.
-                        try {
-                            SwivelSettings.RemoveSettings(webConfig);
-                            ConfigUtil.UnregisterFilter(webConfig);
-                            ConfigUtil.RemoveFiles(loc);
-                        } catch { }
+                    // IIS is started again even when a step below throws.
+                    try {
+                        SharePointSettings spSettings = new SharePointSettings();
+                        foreach (SharePointSettings.SharePointApplication location in spSettings.GetLocations())
+                        {
+                            string loc = location.Location;
+                            string webConfig = loc + "\\web.config";
+                            // Failures for one location are swallowed so the remaining locations, the
+                            // GAC removal and the IIS restart still run.
+                            try {
+                                SwivelSettings.RemoveSettings(webConfig);
+                                ConfigUtil.UnregisterFilter(webConfig);
+                                ConfigUtil.RemoveFiles(loc);
+                            } catch { }
+                        }
+                        ConfigUtil.UninstallGac(dllPath);
+                        ConfigUtil.RemoveShare();
                     }
-                    ConfigUtil.UninstallGac(dllPath);
-                    ConfigUtil.RemoveShare();
-                    ConfigUtil.StartIIS();
+                    finally {
+                        ConfigUtil.StartIIS();
+                    }
                 }
                 else {
                     // A PasswordSettings.xml shipped beside the executable is moved into the

@@ -30,6 +30,9 @@ namespace com.cydalix.config
         public Startup()
         {
             InitializeComponent();
+            // Cancel (or Escape) closes the dialog only once the handler has asked; the preset
+            // result, which CancelButton also gives, would close it before that.
+            btnCancel.DialogResult = DialogResult.None;
             // Matches rbNewInstall being checked by default, since no CheckedChanged fires for the
             // initial state.
             InstallationType = InstallType.New;

@@ -47,6 +47,9 @@ namespace com.cydalix.config
         public UpgradeSettings()
         {
             InitializeComponent();
+            // Cancel (or Escape) closes the form only once the handler has asked; the preset
+            // result, which CancelButton also gives, would close it before that.
+            btnCancel.DialogResult = DialogResult.None;
         }
 
         #endregion
@@ -119,49 +122,60 @@ namespace com.cydalix.config
 
             // Stop IIS, uninstall from the GAC and unregister the filter
             ConfigUtil.StopIIS();
-            string binLocation = folder + BIN_FOLDER;
-            ConfigUtil.UninstallGac(binLocation);
-            ConfigUtil.UnregisterFilter(configFilePath);
+            bool updateSettings;
+            try
+            {
+                string binLocation = folder + BIN_FOLDER;
+                ConfigUtil.UninstallGac(binLocation);
+                ConfigUtil.UnregisterFilter(configFilePath);
             
-            // Remove the old settings and write out the new ones 
-            SwivelSettings.RemoveSettings(configFilePath);
+                // Remove the old settings and write out the new ones 
+                SwivelSettings.RemoveSettings(configFilePath);
 
-            // Replace _forms folder with pinsafe
-            settings.LogonUrl = settings.LogonUrl.Replace(OLD_FORMS_URL, NEW_FORMS_URL);
-            settings.LogoffUrl = settings.LogoffUrl.Replace(OLD_FORMS_URL, NEW_FORMS_URL);
-            string [] oldPaths = settings.ExcludedPaths;
-            // A new array is built and assigned back rather than editing the returned array in
-            // place.
-            string [] newPaths = new string[oldPaths.Length];
-            for (int i = 0; i < oldPaths.Length; i++)
-            {
-                newPaths[i] = oldPaths[i].Replace(OLD_FORMS_URL, NEW_FORMS_URL);
+                // Replace _forms folder with pinsafe
+                settings.LogonUrl = settings.LogonUrl.Replace(OLD_FORMS_URL, NEW_FORMS_URL);
+                settings.LogoffUrl = settings.LogoffUrl.Replace(OLD_FORMS_URL, NEW_FORMS_URL);
+                string [] oldPaths = settings.ExcludedPaths;
+                // A new array is built and assigned back rather than editing the returned array in
+                // place.
+                string [] newPaths = new string[oldPaths.Length];
+                for (int i = 0; i < oldPaths.Length; i++)
+                {
+                    newPaths[i] = oldPaths[i].Replace(OLD_FORMS_URL, NEW_FORMS_URL);
+                }
+                settings.ExcludedPaths = newPaths;
+
+                // Write settings to storage
+                settings.WriteSettingsToStorage();
+
+                // Rename _forms folder to pinsafe
+                if (Directory.Exists(folder + "\\" + OLD_FORMS_LOC))
+                {
+                    Directory.Move(folder + "\\" + OLD_FORMS_LOC, folder + "\\" + NEW_FORMS_LOC);
+                }
+
+                // Import the old SharePoint settings
+                updateSettings = CheckOldSettings(folder);
+                if (updateSettings)
+                {
+                    // Remove old files and shortcuts
+                    RemoveOldFiles(binLocation);
+
+                    // Copy the new DLLs and register the filter
+                    ConfigUtil.CopyFiles(folder);
+                    ConfigUtil.RegisterFilter(configFilePath, new SharePointSettings(), settings, true);
+                }
             }
-            settings.ExcludedPaths = newPaths;
-
-            // Write settings to storage
-            settings.WriteSettingsToStorage();
-
-            // Rename _forms folder to pinsafe
-            if (Directory.Exists(folder + "\\" + OLD_FORMS_LOC))
+            catch (Exception ex)
             {
-                Directory.Move(folder + "\\" + OLD_FORMS_LOC, folder + "\\" + NEW_FORMS_LOC);
+                MessageBox.Show(ex.Message, Resources.ERROR, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
             }
-
-            // Import the old SharePoint settings
-            bool updateSettings = CheckOldSettings(folder);
-            if (updateSettings)
+            finally
             {
-                // Remove old files and shortcuts
-                RemoveOldFiles(binLocation);
-
-                // Copy the new DLLs and register the filter
-                ConfigUtil.CopyFiles(folder);
-                ConfigUtil.RegisterFilter(configFilePath, new SharePointSettings(), settings, true);
+                // Start IIS, whether or not the steps above finished
+                ConfigUtil.StartIIS();
             }
-
-            // Start IIS
-            ConfigUtil.StartIIS();
             // Either way the form closes with OK; the message tells the user whether the upgrade
             // was complete or partial.
             if (updateSettings)
