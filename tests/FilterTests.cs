@@ -26,7 +26,7 @@ namespace com.cydalix.tests
 
             var none = Site.Get("/default.aspx?x=1&y=a%20b");
             Assert.Equal(302, none.Status);
-            Assert.Equal("/pinsafe/Login.aspx?Source=/default.aspx&mobile=0&x=1&y=a+b", none.Location);
+            Assert.Equal("/pinsafe/Login.aspx?Source=%2fdefault.aspx&mobile=0&x=1&y=a+b", none.Location);
 
             var signedIn = Site.Get("/default.aspx", Cookie("PINSAFE", fresh), FedAuth);
             Assert.Equal(200, signedIn.Status);
@@ -45,12 +45,12 @@ namespace com.cydalix.tests
             Assert.Equal(302, oneFactor.Status);
 
             var changePin = Site.Get("/default.aspx", Cookie("PINSAFECP", client.GetChangePINCookie("dave", DateTime.Now.AddHours(2))), FedAuth);
-            Assert.Equal("/pinsafe/ChangePin.aspx?Source=/default.aspx&mobile=0", changePin.Location);
+            Assert.Equal("/pinsafe/ChangePin.aspx?Source=%2fdefault.aspx&mobile=0", changePin.Location);
             var changePinStale = Site.Get("/default.aspx", Cookie("PINSAFECP", client.GetChangePINCookie("dave", DateTime.Now.AddHours(2))));
             Assert.StartsWith("/pinsafe/Login.aspx?", changePinStale.Location);
 
             var changePassword = Site.Get("/default.aspx", Cookie("PINSAFE", fresh), "CHANGEPWD=alice");
-            Assert.Equal("/pinsafe/ChangePassword.aspx?Source=/default.aspx&mobile=0", changePassword.Location);
+            Assert.Equal("/pinsafe/ChangePassword.aspx?Source=%2fdefault.aspx&mobile=0", changePassword.Location);
         }
 
         [Fact]

@@ -109,16 +109,14 @@ namespace com.cydalix.sharepoint
 				// The original path goes back as Source so the sign-in page can return the user
 				// there.
 				redirectUrl.Append("?Source=");
-				redirectUrl.Append(requestPage);
+				redirectUrl.Append(HttpUtility.UrlEncode(requestPage));
 				redirectUrl.Append("&mobile=0");
 				//Add any extra parameters to the logon page request
 				foreach (string param in request.QueryString) {
 					redirectUrl.Append("&");
 					redirectUrl.Append(param);
 					redirectUrl.Append("=");
-					// request.Params also contains form, cookie and server variables, so a query
-					// name shared with one of them yields the combined value.
-					redirectUrl.Append(HttpUtility.UrlEncode(request.Params[param]));
+					redirectUrl.Append(HttpUtility.UrlEncode(request.QueryString[param]));
 				}
 				// Redirect ends the request here, so later modules and the page do not run.
 				context.Response.Redirect(redirectUrl.ToString());
@@ -129,12 +127,14 @@ namespace com.cydalix.sharepoint
 				// be present, so cookie is not null.
 				string updatedCookie = client.UpdateCookie (cookie.Value, CookieType.Swivel);
 				if (updatedCookie != null) {
-					// The new cookie keeps the old domain and uses path "/" so it replaces the one
-					// the browser holds.
-					string domain = cookie.Domain;
+					// The new cookie takes the sign-in page's domain and uses path "/" so it
+					// replaces the one the browser holds.
+					string domain = settings.AuthenticationDomain;
 					cookie = new HttpCookie (COOKIE_NAME, updatedCookie);
 					cookie.Path = "/";
-					cookie.Domain = domain;
+					if (!string.IsNullOrEmpty (domain)) {
+						cookie.Domain = domain;
+					}
 					context.Response.Cookies.Add (cookie);
 				}
 				Logger.LogTrace ("User already authenticated to Swivel");
