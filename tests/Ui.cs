@@ -108,6 +108,7 @@ namespace com.cydalix.tests
         /// </summary>
         public static void ClearStorage()
         {
+            Directory.CreateDirectory(SwivelSettings.CommonDataPath);
             foreach (var file in Directory.GetFiles(SwivelSettings.CommonDataPath, "*.data"))
             {
                 File.Delete(file);
