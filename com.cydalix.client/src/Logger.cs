@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace com.cydalix.client
 {
@@ -23,32 +24,17 @@ namespace com.cydalix.client
             this.level = level;
         }
 
-        public void LogError(string message)
-        {
-            Log(LogLevel.Error, message, null, null);
-        }
-
-        public void LogError(string message, string method, string file)
+        public void LogError(string message, [CallerMemberName] string method = "", [CallerFilePath] string file = "")
         {
             Log(LogLevel.Error, message, method, file);
         }
 
-        public void LogWarning(string message)
-        {
-            Log(LogLevel.Warning, message, null, null);
-        }
-
-        public void LogWarning(string message, string method, string file)
+        public void LogWarning(string message, [CallerMemberName] string method = "", [CallerFilePath] string file = "")
         {
             Log(LogLevel.Warning, message, method, file);
         }
 
-        public void LogInfo(string message)
-        {
-            Log(LogLevel.Info, message, null, null);
-        }
-
-        public void LogInfo(string message, string method, string file)
+        public void LogInfo(string message, [CallerMemberName] string method = "", [CallerFilePath] string file = "")
         {
             Log(LogLevel.Info, message, method, file);
         }
@@ -56,12 +42,7 @@ namespace com.cydalix.client
         /// <summary>
         /// Trace messages are written at the Debug level.
         /// </summary>
-        public void LogTrace(string message)
-        {
-            Log(LogLevel.Debug, message, null, null);
-        }
-
-        public void LogTrace(string message, string method, string file)
+        public void LogTrace(string message, [CallerMemberName] string method = "", [CallerFilePath] string file = "")
         {
             Log(LogLevel.Debug, message, method, file);
         }

@@ -34,7 +34,7 @@ namespace com.cydalix.config
 		/// </summary>
 		private void SettingsToDisplay()
 		{
-			configLogger.LogInfo($"Initialized set to {swivelSettings.Initialized}", "SettingsToDisplay", @"D:\Work\Sharepoint\PINsafeConfig\ConfigForm.cs");
+			configLogger.LogInfo($"Initialized set to {swivelSettings.Initialized}");
 			txtServer.Text = swivelSettings.Server;
 			txtPort.Text = swivelSettings.Port.ToString(CultureInfo.InvariantCulture);
 			txtContext.Text = swivelSettings.Context;
@@ -87,12 +87,12 @@ namespace com.cydalix.config
 				lblRedirectUrl.Enabled = false;
 				txtUnknownRedirectUrl.Enabled = false;
 			}
-			configLogger.LogInfo($"Logging level on entry is {swivelSettings.LoggingLevel.ToString()}", "SettingsToDisplay", @"D:\Work\Sharepoint\PINsafeConfig\ConfigForm.cs");
+			configLogger.LogInfo($"Logging level on entry is {swivelSettings.LoggingLevel}");
 			// The selection is matched by the enum's name text against the five designer items
 			// Off, Error, Warning, Info and Debug. A level whose name is not among them selects
 			// nothing here.
 			drpLogLevel.SelectedItem = swivelSettings.LoggingLevel.ToString();
-			configLogger.LogInfo($"drpLogLevel.SelectedItem = {drpLogLevel.SelectedItem}", "SettingsToDisplay", @"D:\Work\Sharepoint\PINsafeConfig\ConfigForm.cs");
+			configLogger.LogInfo($"drpLogLevel.SelectedItem = {drpLogLevel.SelectedItem}");
 
 			txtAuthDomain.Text = swivelSettings.AuthenticationDomain;
 			txtLogonPath.Text = swivelSettings.LogonUrl;
@@ -307,7 +307,7 @@ namespace com.cydalix.config
 				swivelSettings.IgnoreDomainSuffix = chkIgnoreSuffix.Checked;
 				changed = true;
 			}
-			configLogger.LogInfo($"Selected logging level is {drpLogLevel.SelectedItem}", "DisplayToSwivelSettings", @"D:\Work\Sharepoint\PINsafeConfig\ConfigForm.cs");
+			configLogger.LogInfo($"Selected logging level is {drpLogLevel.SelectedItem}");
 			LogLevel newLevel;
 			// No selection writes Off.
 			if (drpLogLevel.SelectedItem == null)
@@ -317,19 +317,19 @@ namespace com.cydalix.config
 			else
 			{
 				var lstr = drpLogLevel.SelectedItem.ToString();
-				configLogger.LogInfo($"Selected logging level to parse is {drpLogLevel.SelectedItem}", "DisplayToSwivelSettings", @"D:\Work\Sharepoint\PINsafeConfig\ConfigForm.cs");
+				configLogger.LogInfo($"Selected logging level to parse is {drpLogLevel.SelectedItem}");
 				// On a failed parse TryParse still sets newLevel, to the enum's default value, and
 				// that value is what gets compared and saved below.
 				if (!Enum.TryParse(lstr, true, out newLevel))
 				{
-					configLogger.LogInfo("Unable to parse logging level", "DisplayToSwivelSettings", @"D:\Work\Sharepoint\PINsafeConfig\ConfigForm.cs");
+					configLogger.LogInfo("Unable to parse logging level");
 				}
 			}
-			configLogger.LogInfo($"Setting logging level to {newLevel}", "DisplayToSwivelSettings", @"D:\Work\Sharepoint\PINsafeConfig\ConfigForm.cs");
+			configLogger.LogInfo($"Setting logging level to {newLevel}");
 			if (swivelSettings.LoggingLevel != newLevel)
 			{
 				swivelSettings.LoggingLevel = newLevel;
-				configLogger.LogInfo($"Logging level set to {swivelSettings.LoggingLevel}", "DisplayToSwivelSettings", @"D:\Work\Sharepoint\PINsafeConfig\ConfigForm.cs");
+				configLogger.LogInfo($"Logging level set to {swivelSettings.LoggingLevel}");
 				changed = true;
 			}
 			// The default branch also covers index 0 and -1 (nothing selected): non-Swivel users
