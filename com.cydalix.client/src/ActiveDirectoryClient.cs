@@ -18,8 +18,8 @@ namespace com.cydalix.client
         /// Windows error numbers returned by CheckPassword.
         /// </summary>
         private const int ERROR_LOGON_FAILURE = 1326;
-        private const int ERROR_PASSWORD_EXPIRED = 1330;
-        private const int ERROR_PASSWORD_MUST_CHANGE = 1907;
+        public const int ERROR_PASSWORD_EXPIRED = 1330;
+        public const int ERROR_PASSWORD_MUST_CHANGE = 1907;
 
         private const string PASSWORD_ATTR = "userPassword";
         private const string PASSWORD_CHARS = "ABCDEFGHJKLMNPQRSTUVWXYZabcdefghijkmnopqrstuvwxyz23456789";

@@ -127,7 +127,7 @@ namespace com.cydalix.login
             
             int rv = new com.cydalix.client.ActiveDirectoryClient(settings, text).CheckPassword(username, password);
             
-            bool changePassword = rv == 1330 || rv == 1907;
+            bool changePassword = rv == com.cydalix.client.ActiveDirectoryClient.ERROR_PASSWORD_EXPIRED || rv == com.cydalix.client.ActiveDirectoryClient.ERROR_PASSWORD_MUST_CHANGE;
             bool adAuthenticated = rv == 0 || changePassword;
 
             if (changePassword)
