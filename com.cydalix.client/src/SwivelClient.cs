@@ -470,8 +470,8 @@ namespace com.cydalix.client
 		    var colonPos = timeAndUser.IndexOf(':');
 		    if (colonPos < 0)
 			    return false;
-		    var cookieCookieType = timeAndUser.Substring(colonPos + 1);
-		    return String.Compare (cookieCookieType, type.ToString(), StringComparison.InvariantCultureIgnoreCase) == 0;
+		    var cookieType = timeAndUser.Substring(colonPos + 1);
+		    return String.Compare (cookieType, type.ToString(), StringComparison.InvariantCultureIgnoreCase) == 0;
 	    }
 
 		/// <summary>
@@ -640,9 +640,9 @@ namespace com.cydalix.client
 					Warnings [i] = warnings [i].InnerText;
 			} else {
 				result = false;
-				var errorF = responseDoc.GetElementsByTagName (ERROR);
-				if (errorF.Count > 0)
-					Error = errorF [0].InnerText;
+				var errors = responseDoc.GetElementsByTagName (ERROR);
+				if (errors.Count > 0)
+					Error = errors [0].InnerText;
 			}
 			return result;
 

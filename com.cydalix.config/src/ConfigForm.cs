@@ -316,11 +316,11 @@ namespace com.cydalix.config
 			}
 			else
 			{
-				var lstr = drpLogLevel.SelectedItem.ToString();
+				var levelName = drpLogLevel.SelectedItem.ToString();
 				configLogger.LogInfo($"Selected logging level to parse is {drpLogLevel.SelectedItem}");
 				// On a failed parse TryParse still sets newLevel, to the enum's default value, and
 				// that value is what gets compared and saved below.
-				if (!Enum.TryParse(lstr, true, out newLevel))
+				if (!Enum.TryParse(levelName, true, out newLevel))
 				{
 					configLogger.LogInfo("Unable to parse logging level");
 				}
@@ -419,7 +419,7 @@ namespace com.cydalix.config
 				swivelSettings.ExcludedPaths = excPaths;
 				changed = true;
 			}
-			else if (excPaths.Where(((t, idx) => string.CompareOrdinal(t, oldExcPaths[idx]) != 0)).Any())
+			else if (excPaths.Where((t, idx) => string.CompareOrdinal(t, oldExcPaths[idx]) != 0).Any())
 			{
 				swivelSettings.ExcludedPaths = excPaths;
 				changed = true;
@@ -1041,13 +1041,13 @@ namespace com.cydalix.config
 
 		private void BtnAddClick(object sender, EventArgs e)
 		{
-			var approuter = new ApplicationForm();
-			if (approuter.ShowDialog(this) == DialogResult.Cancel)
+			var appdlg = new ApplicationForm();
+			if (appdlg.ShowDialog(this) == DialogResult.Cancel)
 			{
 				return;
 			}
-			var newLocation = approuter.AppLocation;
-			var requiresSwivel = approuter.RequiresSwivel;
+			var newLocation = appdlg.AppLocation;
+			var requiresSwivel = appdlg.RequiresSwivel;
 			// Duplicate locations are rejected ignoring case, the same rule
 			// DisplayToApplicationList uses.
 			if (lstApps.Items.Cast<SharePointSettings.SharePointApplication>().Any((app) => String.Compare(newLocation, app.Location, StringComparison.OrdinalIgnoreCase) == 0))

@@ -158,12 +158,12 @@ namespace com.cydalix.config
             foreach (string file in Directory.GetFiles(source))
             {
                 int idx = file.LastIndexOf(Path.DirectorySeparatorChar);
-                string location1 = location
+                string newFile = location
                     + (idx < 0 ? "\\" + file : file.Substring(idx));
 
                 try
                 {
-                    File.Copy(file, location1, true);
+                    File.Copy(file, newFile, true);
                 }
                 catch (Exception e)
                 {
@@ -931,23 +931,23 @@ namespace com.cydalix.config
             foreach (string directory in Directory.GetDirectories(source))
             {
                 int idx = directory.LastIndexOf(Path.DirectorySeparatorChar);
-                string location1 = location
+                string newLocation = location
                     + (idx < 0 ? "\\" + directory : directory.Substring(idx));
-                if (Directory.Exists(location1))
+                if (Directory.Exists(newLocation))
                 {
                     // Subfolders are handled first so that they can be deleted once empty before
                     // this folder's own emptiness check.
-                    RemoveAllFiles(directory, location1);
+                    RemoveAllFiles(directory, newLocation);
                 }
             }
 
-            var ff = from file in Directory.GetFiles(source)
-                     let tmp = file.LastIndexOf(Path.DirectorySeparatorChar)
-                     select location + (tmp < 0 ? "\\" + file : file.Substring(tmp));
-            var ffex = from file in ff
+            var targetFiles = from file in Directory.GetFiles(source)
+                     let idx = file.LastIndexOf(Path.DirectorySeparatorChar)
+                     select location + (idx < 0 ? "\\" + file : file.Substring(idx));
+            var existingFiles = from file in targetFiles
                      where File.Exists(file)
                      select file;
-            foreach (string file in ffex)
+            foreach (string file in existingFiles)
             {
                 try
                 {

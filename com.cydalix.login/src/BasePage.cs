@@ -52,7 +52,7 @@ namespace com.cydalix.login
         {
             var src = new HtmlGenericControl("script");
             src.Attributes.Add("type", "text/javascript");
-            var jsSettings = new BasePage.WebSettings();
+            var jsSettings = new WebSettings();
             if (IsLogon)
             {
                 jsSettings.AllowNonSwivelUsers = settings.AllowNonSwivelUsers;
@@ -65,10 +65,10 @@ namespace com.cydalix.login
             }
             jsSettings.RedirectUrl = settings.UnknownRedirectUrl;
             jsSettings.RedirectUnknownUsers = !string.IsNullOrEmpty(settings.UnknownRedirectUrl);
-            var x = new StringBuilder("var settings = ");
-            x.Append(new JavaScriptSerializer().Serialize(jsSettings));
-            x.Append(";");
-            src.InnerHtml = x.ToString();
+            var script = new StringBuilder("var settings = ");
+            script.Append(new JavaScriptSerializer().Serialize(jsSettings));
+            script.Append(";");
+            src.InnerHtml = script.ToString();
             Header.Controls.AddAt(1, src);
         }
     }
