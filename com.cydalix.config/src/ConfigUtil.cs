@@ -382,10 +382,10 @@ namespace com.cydalix.config
                     }
 
                     // Remove Sharepoint HTTP Module
-                    sharepoint = root["system.webServer"];
-                    if( sharepoint != null )
+                    XmlElement webServer = root["system.webServer"];
+                    if( webServer != null )
                     {
-                        child = sharepoint["modules"];
+                        child = webServer["modules"];
                         if (child != null)
                         {
                             XmlNodeList list = child.GetElementsByTagName("add");
@@ -465,21 +465,21 @@ namespace com.cydalix.config
         {
             bool dirty = false;
 
-            // Check for schema node and create if not found
-            XmlElement schema = root["system.web"];
-            if (schema == null)
+            // Check for system.web node and create if not found
+            XmlElement systemWeb = root["system.web"];
+            if (systemWeb == null)
             {
-                schema = doc.CreateElement("system.web");
-                root.AppendChild(schema);
+                systemWeb = doc.CreateElement("system.web");
+                root.AppendChild(systemWeb);
                 dirty = true;
             }
 
             // Check for membership node and create if not found
-            XmlElement membership = schema["membership"];
+            XmlElement membership = systemWeb["membership"];
             if (membership == null)
             {
                 membership = doc.CreateElement("membership");
-                schema.AppendChild(membership);
+                systemWeb.AppendChild(membership);
                 dirty = true;
             }
 
@@ -556,7 +556,7 @@ namespace com.cydalix.config
                 connectionStrings = doc.CreateElement("connectionStrings");
                 // A new connectionStrings section is placed before system.web, which this method
                 // has already made sure exists.
-                root.InsertBefore(connectionStrings, schema);
+                root.InsertBefore(connectionStrings, systemWeb);
                 dirty = true;
             }
 
@@ -778,18 +778,18 @@ namespace com.cydalix.config
 
                 if (!foundHttpModule)
                 {
-                    XmlElement safeControl = doc.CreateElement("add");
-                    safeControl.SetAttribute("name", HTTP_MODULE_NAME);
-                    safeControl.SetAttribute("type", HTTP_MODULE_TYPE);
+                    XmlElement filterModule = doc.CreateElement("add");
+                    filterModule.SetAttribute("name", HTTP_MODULE_NAME);
+                    filterModule.SetAttribute("type", HTTP_MODULE_TYPE);
                     if (firstModuleElem == null)
                     {
-                        modulesElem.AppendChild(safeControl);
+                        modulesElem.AppendChild(filterModule);
                     }
                     else
                     {
                         // The filter has to come before FederatedAuthentication in the module
                         // list, because IIS runs modules in list order.
-                        modulesElem.InsertBefore(safeControl, firstModuleElem);
+                        modulesElem.InsertBefore(filterModule, firstModuleElem);
                     }
                     dirty = true;
                 }
@@ -850,13 +850,13 @@ namespace com.cydalix.config
             // to another path.
             if (list.Count == 0)
             {
-                ManagementBaseObject outputParams = mgmtClass.GetMethodParameters("Create");
-                outputParams["Name"] = "PINsafeSP";
-                outputParams["Path"] = path;
+                ManagementBaseObject inParams = mgmtClass.GetMethodParameters("Create");
+                inParams["Name"] = "PINsafeSP";
+                inParams["Path"] = path;
                 // Type 0 creates an ordinary disk share.
-                outputParams["Type"] = 0;
+                inParams["Type"] = 0;
 
-                ManagementBaseObject returnVal = mgmtClass.InvokeMethod("Create", outputParams, null);
+                ManagementBaseObject returnVal = mgmtClass.InvokeMethod("Create", inParams, null);
                 // Win32_Share.Create returns 0 on success. Any other code, or no result, is
                 // reported as a failure.
                 if (returnVal == null || (uint)returnVal.Properties["ReturnValue"].Value != 0)
