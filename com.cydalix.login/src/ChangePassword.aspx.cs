@@ -192,10 +192,10 @@ namespace com.cydalix.login
                 return;
             }
 
-            ActiveDirectoryClient change = new ActiveDirectoryClient(settings, text);
-            if (change.ChangePassword(username, oldPassword, newPassword1))
+            ActiveDirectoryClient adClient = new ActiveDirectoryClient(settings, text);
+            if (adClient.ChangePassword(username, oldPassword, newPassword1))
             {
-                logger.LogInfo("Password successfully changed for \"" + username + "\"", "BtnChangePasswordClick", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                logger.LogInfo("Password successfully changed for \"" + username + "\"");
                 StringBuilder result = new StringBuilder("Password successfully changed<br/>");
                 bool authenticate = false;
                 bool pinChangeRequired = false;
@@ -203,7 +203,7 @@ namespace com.cydalix.login
                 SwivelClient client = new SwivelClient(settings, text);
                 if ((swivelCookie != null) && client.CPCookieValid(swivelCookie.Value))
                 {
-                    logger.LogTrace("PIN change required for user \"" + username + "\"", "BtnChangePasswordClick", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                    logger.LogTrace("PIN change required for user \"" + username + "\"");
                     authenticate = true;
                     pinChangeRequired = true;
                 }
@@ -216,7 +216,7 @@ namespace com.cydalix.login
                             ? client.TwoFactorCookieValid(swivelCookie.Value)
                             : client.SingleFactorCookieValid(swivelCookie.Value))
                         {
-                            logger.LogTrace("Authentication complete for user \"" + username + "\"", "BtnChangePasswordClick", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                            logger.LogTrace("Authentication complete for user \"" + username + "\"");
                             authenticate = true;
                         }
                     }
@@ -228,7 +228,7 @@ namespace com.cydalix.login
                 {
                     bool spAuthenticated = CheckSharePointAuthentication(username, newPassword1, result);
                     logger.LogTrace(spAuthenticated ? "SharePoint authentication successful for user \"" + username + "\""
-                                        : "SharePoint authentication failed for user \"" + username + "\"", "BtnChangePasswordClick", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                                        : "SharePoint authentication failed for user \"" + username + "\"");
 
                     const string linkText = "Click <a href='{0}'>here</a> to continue to SharePoint";
                     const string nonSpLinkText = "Click <a href='{0}'>here</a> to log on";
@@ -251,7 +251,7 @@ namespace com.cydalix.login
                         {
                             pinChangeUrl += "&source=" + HttpUtility.UrlEncode(navigationLocation);
                         }
-                        logger.LogTrace("Redirecting user \"" + username + "\" to change PIN page", "BtnChangePasswordClick", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                        logger.LogTrace("Redirecting user \"" + username + "\" to change PIN page");
                         Response.Redirect(pinChangeUrl);
                         return;
                     }
@@ -276,12 +276,12 @@ namespace com.cydalix.login
             else
             {
                 // If set password failed report the reason
-                string error = change.Error;
+                string error = adClient.Error;
                 if (string.IsNullOrEmpty(error))
                 {
                     error = "Password change failed";
                 }
-                logger.LogWarning("Change Password failed for user \"" + username + "\": " + error, "BtnChangePasswordClick", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                logger.LogWarning("Change Password failed for user \"" + username + "\": " + error);
                 SetError(error);
             }
         }
@@ -291,7 +291,7 @@ namespace com.cydalix.login
             if (SPContext.Current == null)
             {
                 linkText.Append("Sharepoint context not found<br/>");
-                logger.LogWarning("Sharepoint context not found", "CheckSharePointAuthentication", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                logger.LogWarning("Sharepoint context not found");
                 return false;
 
             }
@@ -319,7 +319,7 @@ namespace com.cydalix.login
                 if (string.IsNullOrEmpty(settings.WebApplication))
                 {
                     linkText.Append(string.Format("Sharepoint web application \"{0}\" not found", webApplication));
-                    logger.LogWarning(string.Format("Sharepoint web application \"{0}\" not found", webApplication), "CheckSharePointAuthentication", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                    logger.LogWarning(string.Format("Sharepoint web application \"{0}\" not found", webApplication));
                     return false;
                 }
                 // If main not found try using settings property
@@ -329,7 +329,7 @@ namespace com.cydalix.login
                 if (webApp == null)
                 {
                     linkText.Append(string.Format("Sharepoint web application not found for \"{0}\" or for \"{1}\"", webApplication, settings.WebApplication));
-                    logger.LogWarning(string.Format("Sharepoint web application not found for \"{0}\" or for \"{1}\"", webApplication, settings.WebApplication), "CheckSharePointAuthentication", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                    logger.LogWarning(string.Format("Sharepoint web application not found for \"{0}\" or for \"{1}\"", webApplication, settings.WebApplication));
                     return false;
                 }
             }
@@ -349,14 +349,14 @@ namespace com.cydalix.login
             var token = SPSecurityContext.SecurityTokenForFormsAuthentication(url, provider.MembershipProvider, provider.RoleProvider, username, password, SPFormsAuthenticationOption.PersistentSignInRequest);
             if (token == null)
             {
-                logger.LogInfo("SharePoint authentication failed for user \"" + username + "\"", "CheckSharePointAuthentication", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                logger.LogInfo("SharePoint authentication failed for user \"" + username + "\"");
                 return false;
             }
             var authModule = SPFederationAuthenticationModule.Current;
             if (authModule == null)
             {
                 linkText.Append("Federation authentication module not found");
-                logger.LogError("Federation authentication module not found", "CheckSharePointAuthentication", "D:\\Work\\Sharepoint\\Web\\_forms\\ChangePW.aspx.cs");
+                logger.LogError("Federation authentication module not found");
                 return false;
             }
             authModule.SetPrincipalAndWriteSessionToken(token);
